@@ -1,0 +1,4 @@
+public interface I_Back {
+
+	void RESET ();
+}

@@ -1,0 +1,4 @@
+public interface I_Move {
+
+	void Move (bool move);
+}
