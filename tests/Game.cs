@@ -41,6 +41,19 @@ public class Game
 		return said;
 	}
 
+	/// <summary>The PlayerPrefs file that a first launch saves, with the given values changed.</summary>
+	public static string Prefs (params (string key, object value)[] changes)
+	{
+		var g = new Game ();
+		foreach (var (key, value) in changes) {
+			if (value is int i) PlayerPrefs.SetInt (key, i);
+			else if (value is float f) PlayerPrefs.SetFloat (key, f);
+			else PlayerPrefs.SetString (key, (string)value);
+		}
+		PlayerPrefs.Save ();
+		return File.ReadAllText (g.prefs_file);
+	}
+
 	public Game_Manager gm => GameObject.Find ("Main Camera").GetComponent<Game_Manager> ();
 	public Menu menu => GameObject.Find ("Main Camera").GetComponent<Menu> ();
 	public Level_Manager lm => GameObject.Find ("Level_Manager").GetComponent<Level_Manager> ();
