@@ -23,8 +23,7 @@ public class Timer_Service : App42CallBack
 		string previous_day = string.Empty;
 
 		day = dt_all.Day.ToString ();
-		// previous_day is paired with today's month, so on the 1st it names the wrong month's
-		// board.
+		// Yesterday's board takes yesterday's month too, so on the 1st it names last month's board.
 		previous_day = dt_all.AddDays (-1).Day.ToString ();
 
 		if (dt_all.Month.ToString ().Length == 1) {
@@ -37,9 +36,9 @@ public class Timer_Service : App42CallBack
 		// Board name is Challenge-D-MM, with the day not padded, for example "Challenge-5-03".
 		Chalenge_Button.today_game_name = "Challenge-" + day + "-" + month;
 
-		// Every part is counted up to the next unit, for example 22:30:15 gives 1, 30, 45.
+		// The time left to UTC midnight, for example 22:30:15 gives 1, 29, 45.
 		int hour = 23 - dt_all.Hour;
-		int min = 60 - dt_all.Minute;
+		int min = 59 - dt_all.Minute;
 		int sec = 60 - dt_all.Second;
 		c_mode.Init_Timer (hour, min, sec);    
 
@@ -55,7 +54,7 @@ public class Timer_Service : App42CallBack
 				Collect_Data coll_d = new Collect_Data ();
 				coll_d.c_mode = c_mode;        
 				// Yesterday's top 30 are fetched so Collect_Data can award tokens.
-				scoreservice.GetTopNRankers ("Challenge-" + previous_day + "-" + month, 30, coll_d);
+				scoreservice.GetTopNRankers ("Challenge-" + previous_day + "-" + dt_all.AddDays (-1).ToString ("MM"), 30, coll_d);
 				c_mode.enabled = false;
 			}
 

@@ -236,6 +236,7 @@ public static class Scene
 		menu.achive_tr = Tappable ("achive", buttons.transform, 1.5f, -7.3f).transform;
 		menu.leader_tr.localScale = menu.achive_tr.localScale = new Vector3 (0, 0, 1);
 		Tappable ("ads", buttons.transform, 0, -8.5f);
+		Tappable ("ad_video", buttons.transform, 3.5f, -3.5f);
 		menu.buttons = new[] { play, sound, music, shop_btn, rate, share }.Select (b => b.transform).ToArray ();
 		menu.sound_rend = sound.GetComponent<SpriteRenderer> ();
 		menu.music_rend = music.GetComponent<SpriteRenderer> ();
@@ -284,7 +285,6 @@ public static class Scene
 		Tappable ("home", over.transform, -3, -6);
 		Tappable ("continue", over.transform, 0, -3);
 		Tappable ("replay", over.transform, 3, -6);
-		Tappable ("ad_video", over.transform, 0, -8.5f);
 		menu.plasma_glow = Sprite ("Continue_Glow", over.transform, 0, -3).GetComponent<SpriteRenderer> ();
 		GameObject over_ui = Obj ("Game_Over_UI", canvas, 0, 0, typeof (RectTransform));
 		gm.plasma_text_game_over = Label ("Game_Over_Plasma", over_ui.transform, 0, -100);
