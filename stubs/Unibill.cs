@@ -70,28 +70,15 @@ namespace Unibill
             onPurchaseCompleteEvent?.Invoke(new PurchaseEvent(Find(id)));
         }
 
-        static PurchasableItem Find(string id) =>
-            Items().Find(p => p.Id == id) ?? new PurchasableItem { Id = id, name = id };
-
-        static List<PurchasableItem> Items() => items ??= new List<PurchasableItem>
+        // There is no store catalogue here: an item is known once the game names it.
+        static PurchasableItem Find(string id)
         {
-            Item("noads_01", "No Ads", "Removes the ads", 0.99m),
-            Item("plasma_1", "50 Plasma", "50 plasma", 0.99m),
-            Item("plasma_2", "150 Plasma", "150 plasma", 1.99m),
-            Item("plasma_3", "450 Plasma", "450 plasma", 4.99m),
-            Item("plasma_4", "1800 Plasma", "1800 plasma", 14.99m),
-        };
+            PurchasableItem item = Items().Find(p => p.Id == id);
+            if (item == null)
+                Items().Add(item = new PurchasableItem { Id = id, name = id, localizedTitle = id, AvailableToPurchase = true });
+            return item;
+        }
 
-        static PurchasableItem Item(string id, string title, string description, decimal price) => new PurchasableItem
-        {
-            Id = id,
-            name = title,
-            localizedTitle = title,
-            localizedDescription = description,
-            isoCurrencySymbol = "USD",
-            priceInLocalCurrency = price,
-            localizedPriceString = "$" + price.ToString(System.Globalization.CultureInfo.InvariantCulture),
-            AvailableToPurchase = true,
-        };
+        static List<PurchasableItem> Items() => items ??= new List<PurchasableItem>();
     }
 }
