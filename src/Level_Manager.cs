@@ -285,7 +285,7 @@ public class Level_Manager : MonoBehaviour {
 		g_manager.matchers[2].Element_sprite = all_elems_prefs[m_index*4 + 3].GetComponent<Elemental>().self_sprite;
 
 		diff_table.parent.gameObject.SetActive(false);
-		opened = true;
+		opened = false;
 		Get_Difficulty();
 
 		if(PlayerPrefs.GetInt("MODERATE")==1){
