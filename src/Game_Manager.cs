@@ -595,7 +595,7 @@ public class Game_Manager : MonoBehaviour {
 				{
 					prefab_curret.transform.parent = mover.Cont_b;
 				}
-				StartCoroutine(mover.Anim_Elem());
+				mover.StartCoroutine("Anim_Elem");
 				break;
 				
 			case 9: // crazy vertical mover
@@ -611,7 +611,7 @@ public class Game_Manager : MonoBehaviour {
 				{
 					prefab_curret.transform.parent = mover.Cont_b;
 				}
-				StartCoroutine(mover.Anim_Elem());
+				mover.StartCoroutine("Anim_Elem");
 				break;
 
 			case 11:

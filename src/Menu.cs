@@ -488,11 +488,12 @@ public class Menu:MonoBehaviour
 
     private void Rate_Us()
     {
-        float rate_holder = PlayerPrefs.GetFloat("rate_us_time");
+        float rate_holder = PlayerPrefs.GetInt("rate_us_time");
         float rate_holder2 = rate_holder + rate_us_timer;
-        // The running total of play time is saved. Once it reaches 400 seconds, the rate prompt
-        // opens and both the stored time and the session timer go back to zero.
+        // The running total of play time is saved, so the session timer counts on from zero. Once
+        // it reaches 400 seconds, the rate prompt opens and the stored time goes back to zero.
         PlayerPrefs.SetInt("rate_us_time", (int)rate_holder2);
+        rate_us_timer = 0;
 
 
 
