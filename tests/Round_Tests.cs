@@ -80,10 +80,11 @@ public class Round_Tests
 		Assert.True (g.menu.music_audio_a.isPlaying || g.menu.music_audio_b.isPlaying);
 		g.Do ("wait 5");
 		Assert.True (g.Active ("Field"));
-		Transform wave = Game_Manager.mover.transform;
-		float y = wave.position.y;
+		Transform wave = Game_Manager.mover.transform, stage = back.GetChild (0);
+		float y = wave.position.y, x = stage.position.x;
 		g.Do ("wait 0.5");
 		Assert.True (wave.position.y < y - 0.5f);
+		Assert.True (stage.position.x < x);
 	}
 
 	[Fact]
@@ -128,6 +129,10 @@ public class Round_Tests
 		g.Do ("wait 1");
 		string said = Lose (g);
 		Assert.True (g.Active ("home") && g.Active ("replay") && g.Active ("continue"));
+		Transform stage = g.lm.back_container.transform.GetChild (0);
+		float x = stage.position.x;
+		g.Do ("wait 0.5");
+		Assert.Equal (x, stage.position.x);
 		Assert.True (Game_Manager.last_score >= Set);
 		Assert.Equal (Game_Manager.last_score, PlayerPrefs.GetInt ("best_score"));
 		Assert.Contains ("score " + Game_Manager.last_score + " reported", said);
@@ -189,8 +194,9 @@ public class Round_Tests
 		var g = new Game ();
 		g.Start_Round ();
 		g.Do ("tap pause");
-		float y = Wave_Y;
+		float y = Wave_Y, x = g.lm.back_container.transform.GetChild (0).position.x;
 		g.Do ("wait 1");
+		Assert.Equal (x, g.lm.back_container.transform.GetChild (0).position.x);
 		Assert.True (g.Active ("Pause_Screen"));
 		Assert.Equal (Game_Manager.plasma.ToString (), GameObject.Find ("pause_plasm").GetComponent<TextMesh> ().text);
 		Assert.Equal (y, Wave_Y);
@@ -307,5 +313,19 @@ public class Round_Tests
 		g.Start_Round ();
 		Lose (g);
 		Assert.True (g.Active ("Rate_Us(Clone)"));
+	}
+
+	[Fact]
+	public void Mode_order_follows_each_levels_script_then_draws_from_its_list ()
+	{
+		Level_Manager lm = new Game ().lm;
+		int[] list = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14 };
+		var script = new (int level, int wave, int mode)[] {
+			(1, 0, 12), (1, 3, 13), (1, 6, 14), (1, 8, 0), (1, 11, 1), (1, 16, 9), (1, 21, 3), (1, 23, 6), (1, 27, 10), (1, 35, 14), (1, 38, 8),
+			(2, 0, 0), (2, 4, 14), (2, 7, 13), (2, 10, 4), (2, 16, 8), (2, 19, 10), (2, 24, 1), (2, 28, 8),
+			(3, 0, 8), (3, 2, 0), (3, 4, 5), (3, 9, 14), (3, 13, 2), (3, 15, 9), (7, 0, 0) };
+		foreach (var (level, wave, mode) in script) Assert.Equal (mode, lm.Mode_Order (wave, level));
+		foreach (var (level, wave) in new[] { (1, 41), (2, 30), (3, 16), (4, 0), (5, 3), (6, 99) })
+			Assert.Contains (lm.Mode_Order (wave, level), list);
 	}
 }
