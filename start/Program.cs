@@ -61,6 +61,17 @@ public static class Program
 		return go;
 	}
 
+	/// <summary>Only what the screen shows can be touched.</summary>
+	static bool On_Screen (GameObject go, Vector3 at)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint (at);
+		if (p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height) {
+			return true;
+		}
+		Console.WriteLine (go.name + " is off the screen");
+		return false;
+	}
+
 	static void Touch (Vector3 world, bool down)
 	{
 		Input.mousePosition = Camera.main.WorldToScreenPoint (world);
@@ -76,12 +87,15 @@ public static class Program
 			return;
 		}
 		Button b = go.GetComponent<Button> ();
+		Vector3 at = b != null ? go.transform.position : go.GetComponent<Collider2D> ().bounds.center;
+		if (!On_Screen (go, at)) {
+			return;
+		}
 		if (b != null) {
 			b.onClick.Invoke ();
 			Frames (1);
 			return;
 		}
-		Vector3 at = go.GetComponent<Collider2D> ().bounds.center;
 		Touch (at, true);
 		Touch (at, false);
 	}
@@ -93,6 +107,9 @@ public static class Program
 			return;
 		}
 		Vector3 start = a.GetComponent<Collider2D> ().bounds.center, end = b.GetComponent<Collider2D> ().bounds.center;
+		if (!On_Screen (a, start) || !On_Screen (b, end)) {
+			return;
+		}
 		Touch (start, true);
 		for (int i = 1; i <= 6; i++) {
 			Touch (Vector3.Lerp (start, end, i / 6f), true);

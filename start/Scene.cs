@@ -14,7 +14,7 @@ public static class Scene
 	static GameObject Obj (string name, Transform parent, float x = 0, float y = 0, params Type[] types)
 	{
 		var go = new GameObject (name, types);
-		go.transform.parent = parent;
+		go.transform.SetParent (parent, false);
 		go.transform.localPosition = new Vector3 (x, y, 0);
 		return go;
 	}
@@ -302,8 +302,9 @@ public static class Scene
 		Tappable ("_*meteors", shop.transform, 2.5f, 7.5f);
 		Tappable ("_*back", shop.transform, -4.5f, 9);
 		gm.shop_text = Label ("Shop_Plasma", shop.transform, 3.5f, 9);
-		GameObject panel = Obj ("Panel", shop.transform);
-		panel.transform.localScale = new Vector3 (0.01f, 0.01f, 1);
+		GameObject shop_canvas = Obj ("Shop_Canvas", shop.transform, 0, 0, typeof (RectTransform));
+		shop_canvas.transform.localScale = new Vector3 (0.01f, 0.01f, 1);
+		GameObject panel = Obj ("Panel", shop_canvas.transform, 0, 0, typeof (RectTransform));
 		menu.panel = panel.transform;
 		GameObject plasma_page = Obj ("Plasma_Page", panel.transform);
 		for (int i = 0; i < 4; i++) {
