@@ -5,42 +5,42 @@ using System.Collections.Generic;
 
 namespace Facebook.Unity
 {
-    public delegate void InitDelegate();
+	public delegate void InitDelegate();
 
-    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public interface IResult { }
+	public interface IResult { }
 
-    public interface ILoginResult : IResult { }
+	public interface ILoginResult : IResult { }
 
-    public interface IShareResult : IResult { }
+	public interface IShareResult : IResult { }
 
-    internal class Result : ILoginResult, IShareResult { }
+	internal class Result : ILoginResult, IShareResult { }
 
-    public static class FB
-    {
-        public static bool IsInitialized { get; private set; }
+	public static class FB
+	{
+		public static bool IsInitialized { get; private set; }
 
-        public static bool IsLoggedIn { get; private set; }
+		public static bool IsLoggedIn { get; private set; }
 
-        public static void Init(InitDelegate onInitComplete)
-        {
-            IsInitialized = true;
-            onInitComplete();
-        }
+		public static void Init(InitDelegate onInitComplete)
+		{
+			IsInitialized = true;
+			onInitComplete();
+		}
 
-        public static void ActivateApp() { }
+		public static void ActivateApp() { }
 
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
-        {
-            IsLoggedIn = true;
-            callback(new Result());
-        }
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+		{
+			IsLoggedIn = true;
+			callback(new Result());
+		}
 
-        public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
-        {
-            UnityEngine.Debug.Log("Facebook share: " + contentURL + " | " + contentTitle + " | " + contentDescription);
-            callback(new Result());
-        }
-    }
+		public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
+		{
+			UnityEngine.Debug.Log("Facebook share: " + contentURL + " | " + contentTitle + " | " + contentDescription);
+			callback(new Result());
+		}
+	}
 }

@@ -4,39 +4,39 @@ using UnityEngine;
 
 namespace Heyzap
 {
-    public static class HeyzapAds
-    {
-        public const int FLAG_NO_OPTIONS = 0;
+	public static class HeyzapAds
+	{
+		public const int FLAG_NO_OPTIONS = 0;
 
-        public static void Start(string publisherId, int flags) { }
-    }
+		public static void Start(string publisherId, int flags) { }
+	}
 
-    public static class HZIncentivizedAd
-    {
-        public delegate void AdDisplayListener(string adState, string adTag);
+	public static class HZIncentivizedAd
+	{
+		public delegate void AdDisplayListener(string adState, string adTag);
 
-        static bool available;
-        static AdDisplayListener listener;
+		static bool available;
+		static AdDisplayListener listener;
 
-        public static void Fetch() => available = true;
+		public static void Fetch() => available = true;
 
-        public static bool IsAvailable() => available;
+		public static bool IsAvailable() => available;
 
-        public static void Show()
-        {
-            if (!available)
-                return;
-            available = false;
-            Debug.Log("Heyzap: incentivized ad shown");
-            // The listener is read when the result arrives, so one set after Show still hears it.
-            Engine.Later(() => listener?.Invoke("incentivized_result_complete", "default"));
-        }
+		public static void Show()
+		{
+			if (!available)
+				return;
+			available = false;
+			Debug.Log("Heyzap: incentivized ad shown");
+			// The listener is read when the result arrives, so one set after Show still hears it.
+			Engine.Later(() => listener?.Invoke("incentivized_result_complete", "default"));
+		}
 
-        public static void SetDisplayListener(AdDisplayListener displayListener) => listener = displayListener;
-    }
+		public static void SetDisplayListener(AdDisplayListener displayListener) => listener = displayListener;
+	}
 
-    public static class HZInterstitialAd
-    {
-        public static void Show() => Debug.Log("Heyzap: interstitial ad shown");
-    }
+	public static class HZInterstitialAd
+	{
+		public static void Show() => Debug.Log("Heyzap: interstitial ad shown");
+	}
 }
