@@ -44,6 +44,8 @@ public class Bonus_Plasm : MonoBehaviour {
 			audio.Play ();
 		}
 		Game_Manager.mover.On_Mover_Down -= Leave;
+		// As in Bonus_Item.Use: a second touch during the delayed destroy must not pay again.
+		GetComponent<Collider2D> ().enabled = false;
 		mov = null;
 		transform.parent = null;
 		anim.Play ("bonus_plasm_boom");

@@ -87,6 +87,10 @@ public static class Program
 			return;
 		}
 		Button b = go.GetComponent<Button> ();
+		if (b == null && go.GetComponent<Collider2D> () == null) {
+			Console.WriteLine (name + " has nothing to tap");
+			return;
+		}
 		Vector3 at = b != null ? go.transform.position : go.GetComponent<Collider2D> ().bounds.center;
 		if (!On_Screen (go, at)) {
 			return;
@@ -120,6 +124,12 @@ public static class Program
 	/// <summary>Prints the active texts, the GUI labels, then each column's matcher and the falling wave, left to right.</summary>
 	static void Show ()
 	{
+		Game_Manager gm = GameObject.Find ("Main Camera").GetComponent<Game_Manager> ();
+		// Game_Manager.Start places the matchers on the first frame.
+		if (gm.swapers [0].GetComponent<swaper> ()._element == null) {
+			Console.WriteLine ("nothing is shown before the first frame");
+			return;
+		}
 		foreach (GameObject go in Engine.Scene.Where (o => o.activeInHierarchy)) {
 			if (go.GetComponent<Text> () != null) {
 				Console.WriteLine (go.name + ": " + go.GetComponent<Text> ().text);
@@ -131,7 +141,6 @@ public static class Program
 		foreach (string label in Engine.Labels) {
 			Console.WriteLine ("GUI: " + label);
 		}
-		Game_Manager gm = GameObject.Find ("Main Camera").GetComponent<Game_Manager> ();
 		Console.WriteLine ("matchers: " + string.Join (" ", gm.swapers.Select (s => s.GetComponent<swaper> ()._element.GetComponent<Matcher> ().entity)));
 		if (Game_Manager.mover != null) {
 			Console.WriteLine ("wave: " + string.Join (" ", Game_Manager.mover.elem_s.Select (e => e.is_visible ? e.entity.ToString () : "-")));

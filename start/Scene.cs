@@ -253,7 +253,7 @@ public static class Scene
 			m.SetActive (false);
 		}
 
-		menu.sound_audio = Audio (Obj ("Sounds", null));
+		menu.sound_audio = gm.audio;
 		menu.clips = Clips (5, 0.5f);
 		menu.music_audio_a = ms.music_audio_a;
 		menu.music_audio_b = ms.music_audio_b;
@@ -354,7 +354,8 @@ public static class Scene
 		lm.Difficult_btn = UIButton ("diff", levels.transform, 0, -450);
 		lm.back_menu = UIButton ("back", levels.transform, -400, 800);
 		lm.diff_txt = Label ("Diff_Text", lm.Difficult_btn.transform);
-		gm.after_main_menu_plasm = Label ("Levels_Plasma", levels.transform, 400, 800);
+		// Outside Levels, which the challenge banner hides: Join flashes this label when plasma is short.
+		gm.after_main_menu_plasm = Label ("Levels_Plasma", canvas, 400, 850);
 		lm.text_glow = gm.shop_text;
 		lm.text_glow_2 = gm.after_main_menu_plasm;
 		lm.target_color = new Color (1, 0, 0, 1);

@@ -48,6 +48,7 @@ public class Challenge_Tests
 	public void Joining_costs_30_plasma_and_the_rounds_game_over_submits_the_daily_best ()
 	{
 		var g = Open (Game.Prefs (("plasma", 100)), "{\"" + Name (DateTime.UtcNow) + "\": {\"ann\": 300}}");
+		Assert.True (g.Active ("Levels_Plasma"));
 		g.Do ("tap Join", "wait 1");
 		Assert.Equal (70, Game_Manager.plasma);
 		Assert.True (Game_Manager.chalenge_mode);

@@ -41,7 +41,7 @@ public class Menu_Tests
 		Assert.False (Menu.musics);
 		Assert.Equal ("sound_off", g.menu.sound_rend.sprite.name);
 		Assert.Equal ("music_off", g.menu.music_rend.sprite.name);
-		Assert.True (g.menu.sound_audio.mute && g.menu.music_audio_a.mute && g.menu.music_audio_b.mute);
+		Assert.True (g.menu.sound_audio.mute && g.menu.music_audio_a.mute && g.menu.music_audio_b.mute && g.gm.audio.mute);
 		g.Do ("tap sound");
 		Assert.True (Menu.sounds);
 		Assert.Equal ("sound_on", g.menu.sound_rend.sprite.name);

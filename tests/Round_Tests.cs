@@ -218,6 +218,8 @@ public class Round_Tests
 		int plasma = Game_Manager.plasma;
 		g.Do ("tap Bubble_Plasm");
 		Assert.Equal (plasma + 3, Game_Manager.plasma);
+		g.Do ("tap Bubble_Plasm");
+		Assert.Equal (plasma + 3, Game_Manager.plasma);
 		Play (g, () => bonuses.Cast<Transform> ().Any (t => t.name == "Sprint(Clone)" || t.name == "Teleport(Clone)"));
 		Assert.False (Music_Effect.is_music);
 		Play (g, () => Music_Effect.is_music, 60);
