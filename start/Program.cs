@@ -87,11 +87,12 @@ public static class Program
 			return;
 		}
 		Button b = go.GetComponent<Button> ();
-		if (b == null && go.GetComponent<Collider2D> () == null) {
+		Collider2D c = go.GetComponent<Collider2D> ();
+		if (b == null && c == null) {
 			Console.WriteLine (name + " has nothing to tap");
 			return;
 		}
-		Vector3 at = b != null ? go.transform.position : go.GetComponent<Collider2D> ().bounds.center;
+		Vector3 at = b != null ? go.transform.position : c.bounds.center;
 		if (!On_Screen (go, at)) {
 			return;
 		}
