@@ -28,6 +28,7 @@ public class Mover : MonoBehaviour
 
 	void Awake ()
 	{
+		g_manager = GameObject.Find ("Main Camera").GetComponent<Game_Manager> ();
 		transform.position = new Vector3 (0, 9, 0);
 		additional_speed = 1;
 		move = true;
@@ -57,8 +58,6 @@ public class Mover : MonoBehaviour
 
 	void Start ()
 	{
-		g_manager = GameObject.Find ("Main Camera").GetComponent<Game_Manager> ();
-
 		if (On_Mover_Create != null)
 			On_Mover_Create ();
 	}

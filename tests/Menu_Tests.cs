@@ -120,9 +120,14 @@ public class Menu_Tests
 		Assert.Equal ("SCORE", Game_Manager._score_text);
 		Game_Manager.global_timer = 91;
 		g.Match ();
-		g.Do ("wait 1.5");
+		g.Do ("wait 0.9");
 		Assert.Equal (1, P ("MODERATE"));
 		Assert.True (g.Active ("Unlocked_Info"));
+		// The unlock hides Movers for 4 s; a wave made meanwhile drops as any other once matched.
+		g.Match ();
+		g.Do ("wait 0.6");
+		g.Match ();
+		g.Do ("wait 5");
 	}
 
 	[Fact]
