@@ -124,6 +124,7 @@ public class Menu_Tests
 		Assert.Equal (1, P ("MODERATE"));
 		Assert.True (g.Active ("Unlocked_Info"));
 		// The unlock hides Movers for 4 s; a wave made meanwhile drops as any other once matched.
+		// The short waits keep both matches inside that pause, even when each wave needs three drags.
 		g.Match ();
 		g.Do ("wait 0.6");
 		g.Match ();
