@@ -123,7 +123,7 @@ public class Bonus_Manager : MonoBehaviour
 	{
 		// current_Item stays null during the delay t, so a bonus timer firing in that window can
 		// queue a second one.
-		StartCoroutine (_Start (t));
+		StartCoroutine ("_Start", t);
 		ready_to_generate_bonus = false;
 	}
 
@@ -225,5 +225,6 @@ public class Bonus_Manager : MonoBehaviour
 		_timer_music = 0f;
 		Music_Effect.is_music = false;
 		StopCoroutine ("Generate_Audio");
+		StopCoroutine ("_Start");
 	}
 }

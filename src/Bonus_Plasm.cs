@@ -24,8 +24,8 @@ public class Bonus_Plasm : MonoBehaviour {
 		}
 		v = new Vector3 (mov.elem_s [r].transform.position.x, mov.elem_s [r].transform.position.y + 0.5f, 0f);
 		transform.position = v;
-		// Must be unsubscribed in Use, otherwise Leave would run on a bubble that is already being
-		// destroyed.
+		// Must be unsubscribed in Use and Leave, otherwise Leave would run on a bubble that is already
+		// being destroyed.
 		mov.On_Mover_Down += Leave;
 		StartCoroutine ("Check");
 	}
@@ -44,6 +44,7 @@ public class Bonus_Plasm : MonoBehaviour {
 			audio.Play ();
 		}
 		Game_Manager.mover.On_Mover_Down -= Leave;
+		StopCoroutine ("Check");
 		// As in Bonus_Item.Use: a second touch during the delayed destroy must not pay again.
 		GetComponent<Collider2D> ().enabled = false;
 		mov = null;
@@ -57,6 +58,8 @@ public class Bonus_Plasm : MonoBehaviour {
 
 	public void Leave()
 	{
+		Game_Manager.mover.On_Mover_Down -= Leave;
+		StopCoroutine ("Check");
 		mov = null;
 		transform.parent = null;
 		anim.Play ("bonus_plasm_leave");

@@ -300,7 +300,7 @@ public class Menu:MonoBehaviour
                                 break;
 
                             case "rate":
-                                Application.OpenURL("market://details?id=com.ixrarix.twist/");
+                                Application.OpenURL("market://details?id=com.ixrarix.twist");
                                 break;
 
                             case "shop":

@@ -9,7 +9,7 @@ public class auto_checker : MonoBehaviour {
 		mov = Game_Manager.mover;
 		// Moves all four elements back to the mover's y over 0.2 s.
 		for (int i = 0; i < 4; i++) {
-			iTween.MoveTo (mov.elem_s[i].gameObject, iTween.Hash ("y", mov.transform.position.y, "islocal", "time", 0.2f));
+			iTween.MoveTo (mov.elem_s[i].gameObject, iTween.Hash ("y", mov.transform.position.y, "islocal", false, "time", 0.2f));
 		}
 	}
 	

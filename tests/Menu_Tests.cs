@@ -199,7 +199,7 @@ public class Menu_Tests
 	[Fact]
 	public void Rate_opens_the_store_page ()
 	{
-		Assert.Contains ("OpenURL: market://details?id=com.ixrarix.twist", new Game ().Do ("wait 8", "tap rate"));
+		Assert.Contains ("OpenURL: market://details?id=com.ixrarix.twist" + Environment.NewLine, new Game ().Do ("wait 8", "tap rate"));
 	}
 
 	[Fact]
