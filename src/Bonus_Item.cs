@@ -83,17 +83,17 @@ public class Bonus_Item : MonoBehaviour {
                 break;
 
             case Bonus_Type.wave:
-                GameObject check = Instantiate(bonuses[1]);
+                GameObject wave_bonus = Instantiate(bonuses[1]);
                 ps_system_smoke.Play();
-                check.transform.parent = GameObject.Find("_Bonus_").transform;
-                check.transform.localPosition = new Vector3(0f, -6.38f, -7f);
+                wave_bonus.transform.parent = GameObject.Find("_Bonus_").transform;
+                wave_bonus.transform.localPosition = new Vector3(0f, -6.38f, -7f);
                 break;
 
             case Bonus_Type.slow:
-                GameObject check1 = Instantiate(bonuses[2]);
+                GameObject slow_bonus = Instantiate(bonuses[2]);
                 ps_system_smoke.Play();
-                check1.transform.parent = GameObject.Find("_Bonus_").transform;
-                check1.transform.localPosition = new Vector3(0f, -4.84f, -7f);
+                slow_bonus.transform.parent = GameObject.Find("_Bonus_").transform;
+                slow_bonus.transform.localPosition = new Vector3(0f, -4.84f, -7f);
                 break;
         }
 

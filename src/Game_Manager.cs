@@ -476,9 +476,9 @@ public class Game_Manager : MonoBehaviour {
 	#region Mover
 	public void Create_Wave()
 	{	
-		GameObject mor_ob = Instantiate(mover_prefab, Vector3.zero, Quaternion.identity) as GameObject;
-		mover = mor_ob.GetComponent<Mover>();
-		mor_ob.transform.parent = mover_container;
+		GameObject mover_object = Instantiate(mover_prefab, Vector3.zero, Quaternion.identity) as GameObject;
+		mover = mover_object.GetComponent<Mover>();
+		mover_object.transform.parent = mover_container;
 
 		// The four pooled elements are built once and reused by every wave. Replay clears
 		// pool_pref so they are rebuilt after the old ones are destroyed with the container.
@@ -527,7 +527,7 @@ public class Game_Manager : MonoBehaviour {
 
 
 
-			prefab_curret.transform.parent = mor_ob.transform;
+			prefab_curret.transform.parent = mover_object.transform;
 			prefab_curret.transform.localPosition = mover.pos_s[i].localPosition;
 			el_current.column_index = i;
 			mover.elem_s[i] = el_current;
@@ -540,11 +540,11 @@ public class Game_Manager : MonoBehaviour {
 				prefab_curret.transform.localPosition += new Vector3(0,mover.vertical_pos_s[i],0);
 				// The container offset is added on each of the four passes, so modes 1 and 2 raise
 				// the whole wave by 4 × 0.6 = 2.4.
-				mor_ob.transform.localPosition += new Vector3(0,0.6f,0);
+				mover_object.transform.localPosition += new Vector3(0,0.6f,0);
 				break;
 			case 2:
 				prefab_curret.transform.localPosition += new Vector3(0,mover.vertical_pos_s[3-i],0);
-				mor_ob.transform.localPosition += new Vector3(0,0.6f,0);
+				mover_object.transform.localPosition += new Vector3(0,0.6f,0);
 				break;
 			case 3:
 				if(i == 0)
@@ -632,7 +632,7 @@ public class Game_Manager : MonoBehaviour {
 					prefab_curret.transform.localPosition += new Vector3(0,mover.vertical_pos_s[3],0);
 				}
 				// Added per column as well, so mode 11 lifts the wave by 4 × 1 = 4.
-				mor_ob.transform.localPosition += new Vector3(0,1f,0);
+				mover_object.transform.localPosition += new Vector3(0,1f,0);
 				break;
 			case 12:
 				// In modes 12 to 14 only win_el_count visible matches are needed. Hidden elements
